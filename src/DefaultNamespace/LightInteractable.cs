@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace DefaultNamespace
+{
+    public interface LightInteractable
+    {
+        /// <summary>
+        /// A function to act like onTriggerEnter but for laser stuff.
+        /// </summary>
+        public void OnLightTouch(LaserType laserType)
+        {
+        }
+    }
+}
