@@ -13,6 +13,7 @@ public class Draggable : MonoBehaviour, IDragHandler {
 
     public void OnDrag(PointerEventData eventData)
     {
+        DragObject();
     }
 
     /// <summary>
