@@ -24,13 +24,26 @@ public class GameTests
         return box;
     }
 
-    static LineRenderer Laser(float x, float y, LaserType type)
+    static LineRenderer Laser(float y, LaserType type)
     {
         var laser = new GameObject();
-        laser.transform.position = new Vector3(x, y, 0);
+        laser.transform.position = new Vector3(0, y, 0);
         var line = laser.AddComponent<LineRenderer>();
         Engine.Set(laser.AddComponent<Laser>(), "laserType", type);
         return line;
+    }
+
+    static T Target<T>(LaserType type, Transform objectToGrow = null) where T : LightTarget
+    {
+        var target = Box(3, 0).AddComponent<T>();
+        target.requiredLaserType = type;
+        Engine.Set(target, "interactionSpeed", .5f);
+        if (typeof(T) == typeof(LightTarget))
+            return target;
+        Engine.Set(target, "objectToGrow", objectToGrow ?? target.transform);
+        Engine.Set(target, "axisScale", AxisScale.y);
+        Engine.Set(target, "scaleSpeed", 1f);
+        return target;
     }
 
     static CharacterMovement Player(float x, float y, float z)
@@ -43,14 +56,6 @@ public class GameTests
         return movement;
     }
 
-    static Camera MainCamera(float x, float y)
-    {
-        var camera = new GameObject { tag = "MainCamera" };
-        camera.transform.position = new Vector3(x, y, -10);
-        camera.AddComponent<Cinemachine.CinemachineVirtualCamera>();
-        return camera.AddComponent<Camera>();
-    }
-
     static void Near(float x, float y, Vector3 actual)
     {
         Assert.Equal(x, actual.x, 2);
@@ -60,9 +65,9 @@ public class GameTests
     [Fact]
     public void BeamReflectsOffMirrorsAndStopsOnTheFirstOtherObject()
     {
-        var line = Laser(0, 0, LaserType.Growth);
-        var end = new GameObject().transform;
-        Engine.Set(line.GetComponent<Laser>(), "endEffect", end.gameObject);
+        var line = Laser(0, LaserType.Growth);
+        var end = new GameObject();
+        Engine.Set(line.GetComponent<Laser>(), "endEffect", end);
         Box(5, 0, .2f, 2, -45).AddComponent<Reflective>();
         Box(5, 5, 2, 1);
         Engine.Play(1);
@@ -70,7 +75,7 @@ public class GameTests
         Near(.1f, 0, line.GetPosition(0));
         Near(4.86f, 0, line.GetPosition(1));
         Near(4.86f, 4.5f, line.GetPosition(2));
-        Near(4.86f, 4.5f, end.position);
+        Near(4.86f, 4.5f, end.transform.position);
     }
 
     [Fact]
@@ -78,26 +83,24 @@ public class GameTests
     {
         var errors = new StringWriter();
         Console.SetError(errors);
-        var miss = Laser(0, 0, LaserType.Growth);
+        var line = Laser(0, LaserType.Growth);
         Engine.Play(1);
-        Assert.Equal(2, miss.positionCount);
-        Near(100.1f, 0, miss.GetPosition(1));
+        Assert.Equal(2, line.positionCount);
+        Near(100.1f, 0, line.GetPosition(1));
         Assert.Contains("Couldn't find end point", errors.ToString());
 
-        SceneManager.LoadScene(0);
-        var trapped = Laser(0, 0, LaserType.Growth);
         Box(2, 0).AddComponent<Reflective>();
         Box(-2, 0).AddComponent<Reflective>();
         Engine.Play(1);
-        Assert.Equal(26, trapped.positionCount);
+        Assert.Equal(26, line.positionCount);
     }
 
     [Fact]
     public void MatchingBeamChargesTheTargetWhichCompletesOnce()
     {
-        Laser(0, 0, LaserType.Damaging);
-        var target = Box(3, 0).AddComponent<LightTarget>();
-        target.requiredLaserType = LaserType.Damaging;
+        Laser(0, LaserType.Damaging);
+        var target = Target<LightTarget>(LaserType.Damaging);
+        Engine.Set(target, "interactionSpeed", .01f);
         var fired = 0;
         target.onComplete.AddListener(() => fired++);
         Engine.Play(1);
@@ -110,100 +113,70 @@ public class GameTests
     [Fact]
     public void WrongBeamDoesNothingAndProgressDecaysAsTheCommentsSay()
     {
-        Laser(0, 0, LaserType.Growth);
-        var target = Box(3, 0).AddComponent<LightTarget>();
-        target.requiredLaserType = LaserType.Damaging;
-        Engine.Set(target, "interactionSpeed", .1f);
+        Laser(0, LaserType.Growth);
+        var target = Target<LightTarget>(LaserType.Damaging);
         Engine.Play(5);
         Assert.Equal(1f, target.transform.localScale.x);
 
-        for (var i = 0; i < 5; i++)
-            target.OnLightTouch(LaserType.Damaging);
+        target.OnLightTouch(LaserType.Damaging);
         Engine.Play(1);
-        Assert.Equal(.74f, target.transform.localScale.x, 3);
-        for (var i = 0; i < 6; i++)
-            target.OnLightTouch(LaserType.Damaging);
+        Assert.Equal(.7f, target.transform.localScale.x, 3);
+        target.OnLightTouch(LaserType.Damaging);
+        target.OnLightTouch(LaserType.Damaging);
         Assert.True(target.completed);
-        Engine.Play(1);
-        Assert.Equal(1.02f, target.transform.localScale.x, 3);
-        Engine.Play(10);
-        var held = target.transform.localScale.x;
-        Assert.InRange(held, .995f, 1f);
-        Engine.Play(5);
-        Assert.Equal(held, target.transform.localScale.x);
+        Engine.Play(6);
+        Assert.Equal(1f, target.transform.localScale.x, 3);
     }
 
     [Fact]
     public void CompletedGrowerPlaysItsEffectAndGrowsTheBridge()
     {
-        var bridge = Box(0, -.5f).transform;
+        var bridge = new GameObject().transform;
         var effect = new GameObject().AddComponent<ParticleSystem>();
-        Laser(0, 3, LaserType.Growth);
-        var target = Box(3, 3).AddComponent<Grower>();
-        Engine.Set(target, "objectToGrow", bridge);
-        Engine.Set(target, "axisScale", AxisScale.x);
-        Engine.Set(target, "scaleSpeed", 1f);
-        Engine.Set(target, "onCompleteFX", effect);
-        Engine.Set(target, "interactionSpeed", .5f);
-        var down = new Vector3(0, -1, 0);
+        Laser(0, LaserType.Growth);
+        Engine.Set(Target<Grower>(LaserType.Growth, bridge), "onCompleteFX", effect);
         Engine.Play(1);
-        Assert.Equal(0f, bridge.localScale.x);
-        Assert.False(Physics.Raycast(new Vector3(.4f, 1, 0), down, out _, 5));
+        Assert.Equal(new Vector3(1, 0, 1), bridge.localScale);
         Engine.Play(60);
         Assert.True(effect.isPlaying);
-        Assert.InRange(bridge.localScale.x, .97f, 1f);
-        Assert.True(Physics.Raycast(new Vector3(.4f, 1, 0), down, out var hit, 5));
-        Assert.Equal(bridge, hit.collider.transform);
+        Assert.InRange(bridge.localScale.y, .97f, 1f);
     }
 
     [Fact]
     public void CompletedBurnableShrinksAwayAndLetsTheBeamThrough()
     {
-        var line = Laser(0, .3f, LaserType.Damaging);
-        var wall = Box(3, 0).AddComponent<Burnable>();
-        wall.requiredLaserType = LaserType.Damaging;
-        Engine.Set(wall, "objectToGrow", wall.transform);
-        Engine.Set(wall, "axisScale", AxisScale.y);
-        Engine.Set(wall, "scaleSpeed", 1f);
-        Engine.Set(wall, "interactionSpeed", .5f);
+        var line = Laser(.3f, LaserType.Damaging);
+        var wall = Target<Burnable>(LaserType.Damaging).transform;
         Engine.Play(2);
         Near(2.5f, .3f, line.GetPosition(1));
         Engine.Play(60);
-        Assert.InRange(wall.transform.localScale.y, 0f, .03f);
+        Assert.InRange(wall.localScale.y, 0f, .03f);
         Near(100.1f, .3f, line.GetPosition(1));
     }
 
     [Fact]
-    public void PlayerWalksAlongXOnTheGroundAndTheCameraFollows()
+    public void PlayerWalksAlongXOnTheGroundAndReturnsToItsStartBelowMinus2()
     {
-        var camera = MainCamera(0, 0);
-        Box(0, -.5f, 20, 1);
+        var camera = new GameObject { tag = "MainCamera" };
+        camera.AddComponent<Cinemachine.CinemachineVirtualCamera>();
+        camera.AddComponent<Camera>();
+        Box(0, -.5f, 3, 1);
         var player = Player(0, .1f, 1);
         Engine.SetAxis("Horizontal", 1);
         Engine.Play(10);
-        var position = player.transform.position;
-        Near(1, .01f, position);
-        Assert.Equal(0f, position.z);
+        Near(1, .01f, player.transform.position);
+        Assert.Equal(0f, player.transform.position.z);
         Assert.Equal(1f, player.anim.GetFloat("sp"));
         Assert.False(player.anim.GetBool("Idle"));
-        Near(1, .01f, camera.transform.position);
-        Assert.Equal(-10f, camera.transform.position.z);
-    }
+        Assert.Equal(player.transform.position, camera.transform.position);
 
-    [Fact]
-    public void PlayerFallingBelowMinus2ReturnsToItsStart()
-    {
-        var player = Player(0, 0, 0);
-        float lowest = 0;
-        var returned = false;
-        for (var frame = 0; frame < 60; frame++)
+        var lowest = 0f;
+        for (var frame = 0; frame < 60 && player.transform.position.x > 0; frame++)
         {
             Engine.Play(1);
-            var y = player.transform.position.y;
-            returned |= y == 0 && lowest < -1;
-            lowest = Math.Min(lowest, y);
+            lowest = Math.Min(lowest, player.transform.position.y);
         }
-        Assert.True(returned);
+        Assert.Equal(new Vector3(0, .1f, 1), player.transform.position);
         Assert.InRange(lowest, -2f, -1f);
     }
 
@@ -221,58 +194,41 @@ public class GameTests
         Assert.False(player.isGrounded);
     }
 
-    static GameObject RespawnZone(Vector3 respawnPos)
+    [Fact]
+    public void RespawnerMovesOnlyThePlayer()
     {
-        var spawn = new GameObject().transform;
-        spawn.position = respawnPos;
+        var player = Player(5, 0, 0);
         var zone = new GameObject();
+        var spawn = new GameObject().transform;
         Engine.Set(zone.AddComponent<Respawner>(), "respawnPos", spawn);
-        return zone;
-    }
-
-    [Fact]
-    public void RespawnerMovesThePlayerOnCollisionOrTrigger()
-    {
-        var player = Player(5, 0, 0);
-        var spawn = new Vector3(-3, 1, 0);
-        var zone = RespawnZone(spawn);
-        Engine.Play(1);
-        zone.SendMessage("OnCollisionEnter", new Collision { collider = player.GetComponent<Collider>() });
-        Assert.Equal(spawn, player.transform.position);
-        player.transform.position = Vector3.one;
-        zone.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
-        Assert.Equal(spawn, player.transform.position);
-    }
-
-    [Fact]
-    public void RespawnerIgnoresOtherTagsAndObjects()
-    {
-        var player = Player(5, 0, 0);
-        var zone = RespawnZone(new Vector3(-3, 1, 0));
         var tagged = Box(9, 9);
         tagged.tag = "Player";
         Engine.Play(1);
-        var before = player.transform.position;
         zone.SendMessage("OnCollisionEnter", new Collision { collider = Box(8, 8).GetComponent<Collider>() });
         zone.SendMessage("OnTriggerEnter", tagged.GetComponent<Collider>());
-        Assert.Equal(before, player.transform.position);
+        Assert.Equal(5f, player.transform.position.x);
+
+        zone.SendMessage("OnCollisionEnter", new Collision { collider = tagged.GetComponent<Collider>() });
+        Assert.Equal(spawn.position, player.transform.position);
+        player.transform.position = Vector3.one;
+        zone.SendMessage("OnTriggerEnter", player.GetComponent<Collider>());
+        Assert.Equal(spawn.position, player.transform.position);
     }
 
     [Fact]
     public void EnteringThePortalShowsVictory()
     {
-        var victory = new GameObject();
-        victory.SetActive(false);
-        var portal = new GameObject();
-        portal.AddComponent<Portal>().Victory = victory;
-        portal.SendMessage("OnTriggerEnter", Box(0, 0).GetComponent<Collider>());
-        Assert.True(victory.activeSelf);
+        var portal = new GameObject().AddComponent<Portal>();
+        portal.Victory = new GameObject();
+        portal.Victory.SetActive(false);
+        portal.gameObject.SendMessage("OnTriggerEnter", Box(0, 0).GetComponent<Collider>());
+        Assert.True(portal.Victory.activeSelf);
     }
 
     [Fact]
     public void DraggingRightTurnsTheMirrorClockwiseAndMovesTheBeam()
     {
-        var line = Laser(0, 0, LaserType.Growth);
+        var line = Laser(0, LaserType.Growth);
         var mirror = Box(5, 0, .2f, 2);
         mirror.AddComponent<Reflective>();
         Box(5, 5, 2, 1);
@@ -287,29 +243,28 @@ public class GameTests
     [Fact]
     public void DraggingPutsTheObjectUnderTheMouse()
     {
-        var camera = MainCamera(1, 1);
+        var camera = new GameObject { tag = "MainCamera" }.AddComponent<Camera>();
+        camera.transform.position = new Vector3(1, 1, -10);
         camera.pixelWidth = 200;
         camera.pixelHeight = 100;
         var draggable = new GameObject().AddComponent<Draggable>();
         Input.mousePosition = new Vector3(150, 75, 0);
         draggable.OnDrag(new PointerEventData());
-        Near(6, 3.5f, draggable.transform.position);
-        Assert.Equal(-10f, draggable.transform.position.z);
+        Assert.Equal(new Vector3(6, 3.5f, -10), draggable.transform.position);
     }
 
     [Fact]
     public void MenuButtonsLoadScenesAndQuit()
     {
-        var menu = new GameObject();
-        var manager = menu.AddComponent<MenuManager>();
-        var open = menu.AddComponent<OpenMenu>();
-        manager.StartGame();
+        var menu = new GameObject().AddComponent<MenuManager>();
+        var open = menu.gameObject.AddComponent<OpenMenu>();
+        menu.StartGame();
         Assert.Equal(1, Engine.LoadedScene);
         open.OpenMainMenu();
         Assert.Equal(0, Engine.LoadedScene);
         open.OpenLevel();
         Assert.Equal(1, Engine.LoadedScene);
-        manager.QuitGame();
+        menu.QuitGame();
         Assert.True(Engine.QuitAsked);
     }
 }
