@@ -320,10 +320,11 @@ public static class Engine
     // Finds a message by name whatever its access, in base classes too, as Unity does.
     internal static void Call(Component component, string name, object value = null)
     {
-        var type = component.GetType();
-        while (type != null && type.GetMethod(name, Declared) == null)
-            type = type.BaseType;
-        var method = type?.GetMethod(name, Declared);
-        method?.Invoke(component, method.GetParameters().Length == 0 ? null : new[] { value });
+        for (var type = component.GetType(); type != null; type = type.BaseType)
+            if (type.GetMethod(name, Declared) is MethodInfo method)
+            {
+                method.Invoke(component, method.GetParameters().Length == 0 ? null : new[] { value });
+                return;
+            }
     }
 }
