@@ -30,6 +30,8 @@ public class CharacterMovement : MonoBehaviour
         characterController.Move(move * (moveSpeed * Time.deltaTime));
 
         // Gravity
+        if (isGrounded)
+            velocity.y = 0;
         velocity.y -= gravity * Time.deltaTime;
         characterController.Move(velocity * Time.deltaTime);
         
@@ -40,6 +42,7 @@ public class CharacterMovement : MonoBehaviour
         if (transform.position.y < -2)
         {
             transform.position = StartPosition;
+            velocity.y = 0;
         }
         
         // Rotation

@@ -169,6 +169,11 @@ public class GameTests
         Assert.Equal(1f, player.anim.GetFloat("sp"));
         Assert.False(player.anim.GetBool("Idle"));
         Assert.Equal(player.transform.position, camera.transform.position);
+        player.isGrounded = true;
+        Engine.Play(5);
+        player.isGrounded = false;
+        Engine.Play(3);
+        Assert.InRange(player.transform.position.y, -.05f, 0f);
 
         var lowest = 0f;
         for (var frame = 0; frame < 60 && player.transform.position.x > 0; frame++)
@@ -178,6 +183,8 @@ public class GameTests
         }
         Assert.Equal(new Vector3(0, .1f, 1), player.transform.position);
         Assert.InRange(lowest, -2f, -1f);
+        Engine.Play(1);
+        Assert.InRange(player.transform.position.y, .09f, .1f);
     }
 
     [Fact]
