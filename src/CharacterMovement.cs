@@ -46,7 +46,7 @@ public class CharacterMovement : MonoBehaviour
         }
         
         // Rotation
-        transform.rotation = Quaternion.Euler(0, 0, 0);
+        transform.rotation = Quaternion.identity;
         
         anim.SetFloat("sp",move.x);
         anim.SetBool("Idle", move.x == 0);
