@@ -15,7 +15,7 @@ public class Burnable : LightTarget
 
     void Burned()
     {
-        StartCoroutine(grow());
+        StartCoroutine(shrink());
     }
 
     protected override void UpdateVisuals()
@@ -27,7 +27,7 @@ public class Burnable : LightTarget
     /// soon as progress drops to zero or below, so the last scale written stays slightly above
     /// zero.
     /// </summary>
-    IEnumerator grow()
+    IEnumerator shrink()
     {
         var progress = 1f;
         while (progress > 0)
