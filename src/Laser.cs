@@ -87,7 +87,7 @@ public class Laser : MonoBehaviour
         
         Debug.LogError("Couldn't find end point. ");
         // On a miss the segment is drawn 100 units along the direction and the beam stops.
-        return new LaserPointData(startPos, (Vector2)startPos + (Vector2)dir * 100f,  Vector2.one);
+        return new LaserPointData(startPos, startPos + dir * 100f,  Vector2.one);
 
 
     }
